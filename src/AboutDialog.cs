@@ -102,8 +102,8 @@ public sealed class AboutDialog : Form, IAppModule
 
   public void RefreshText()
   {
-    Text = AppHost.AppContext.jb("About", "AboutForm");
-    okButton.Text = AppHost.AppContext.jb("OK", "OK");
+    Text = AppHost.AppContext.GetText("About", "AboutForm");
+    okButton.Text = AppHost.AppContext.GetText("OK", "OK");
   }
 
   private string GetVersion()

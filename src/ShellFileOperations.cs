@@ -113,8 +113,9 @@ public sealed class ShellFileOperations
 
       // The structure's size field must be set before the call.
       info.un = Marshal.SizeOf(info);
-      info.uo = 12;
-      info.uq = Localizer.abm(-1085027350);
+      // nShow is SW_SHOWNORMAL (1), so the opened file's window is shown.
+      info.uu = 1;
+      info.uq = Localizer.GetString(-1085027350);
       info.ur = path;
       ShellApi.to(ref info);
       return true;
@@ -130,10 +131,10 @@ public sealed class ShellFileOperations
       ShellApi.ShellExecInfo info = new ShellApi.ShellExecInfo();
 
       info.un = Marshal.SizeOf(info);
-      info.uq = Localizer.abm(-1085027819);
+      info.uq = Localizer.GetString(-1085027819);
       info.ur = path;
-      // These fields are set by number; their meaning rests on the struct definition.
-      info.uu = 1;
+      // fMask is SEE_MASK_INVOKEIDLIST (12), without which the shell runs no properties verb.
+      info.uo = 12;
       ShellApi.to(ref info);
       return true;
     }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the program's dialogs; nothing is called through it.
+/// </summary>
+public interface IAppModule
+{
+}
