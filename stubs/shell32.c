@@ -91,8 +91,6 @@ uintptr_t SHGetFileInfo(const char *path, uint32_t attributes, SHFILEINFO *info,
   return info->hIcon != NULL;
 }
 
-static int copy_path(const char *source, const char *target);
-
 static int remove_path(const char *path)
 {
   struct stat st;
