@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 
 /// <summary>
 /// Progress fields are written from the copy callback and can be polled while Copy runs.
@@ -11,19 +12,21 @@ public sealed class FileCopier
 
   public long GetBytesTransferred()
   {
-    return bytesTransferred;
+    return Interlocked.Read(ref bytesTransferred);
   }
 
   public long GetTotalBytes()
   {
-    return totalBytes;
+    return Interlocked.Read(ref totalBytes);
   }
 
-  private void OnProgress(long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, uint callbackReason, IntPtr sourceFile, IntPtr destinationFile, IntPtr data)
+  private uint OnProgress(long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, uint callbackReason, IntPtr sourceFile, IntPtr destinationFile, IntPtr data)
   {
     // Both values count bytes for the whole file across all streams.
-    bytesTransferred = transferred;
-    totalBytes = total;
+    Interlocked.Exchange(ref bytesTransferred, transferred);
+    Interlocked.Exchange(ref totalBytes, total);
+    // 0 is PROGRESS_CONTINUE.
+    return 0;
   }
 
   public bool Copy(string source, string destination)
@@ -40,6 +43,6 @@ public sealed class FileCopier
     [DllImport("kernel32.dll", EntryPoint = "CopyFileEx")]
     public static extern bool CopyFileEx(string source, string destination, CopyProgressRoutine progress, IntPtr data, [In] ref bool cancel, uint flags);
 
-    public delegate void CopyProgressRoutine(long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, uint callbackReason, IntPtr sourceFile, IntPtr destinationFile, IntPtr data);
+    public delegate uint CopyProgressRoutine(long total, long transferred, long streamSize, long streamTransferred, uint streamNumber, uint callbackReason, IntPtr sourceFile, IntPtr destinationFile, IntPtr data);
   }
 }

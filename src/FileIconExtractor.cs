@@ -59,7 +59,10 @@ public sealed class FileIconExtractor
           {
             Icon icon2 = new Icon(icon1, new Size(16, 16));
             if (icon2 != null)
+            {
+              icon1.Dispose();
               return icon2;
+            }
           }
           catch
           {
@@ -71,7 +74,10 @@ public sealed class FileIconExtractor
           {
             Icon icon2 = new Icon(icon1, new Size(32, 32));
             if (icon2 != null)
+            {
+              icon1.Dispose();
               return icon2;
+            }
           }
           catch
           {

@@ -371,6 +371,10 @@ public sealed class ImagePickerForm : Form, IAppModule
         {
             this.components.Dispose();
         }
+        if (disposing)
+        {
+            this.scanTimer.Dispose();
+        }
         base.Dispose(disposing);
     }
 

@@ -62,7 +62,7 @@ public sealed class ProcessLauncher
       // comes out shorter than the input, the leftover tail is treated as arguments.
       if (arguments.Length < 1)
       {
-        fileName = directory + @"\" + Path.GetFileName(path);
+        fileName = Path.Combine(directory, Path.GetFileName(path));
         if (fileName.Length < path.Length)
         {
           arguments = path.Substring(fileName.Length);
@@ -77,6 +77,7 @@ public sealed class ProcessLauncher
       process.StartInfo.WorkingDirectory = directory;
       process.StartInfo.Arguments = arguments;
       process.Start();
+      process.Dispose();
     }
     catch { }
   }

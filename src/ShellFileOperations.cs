@@ -39,10 +39,10 @@ public sealed class ShellFileOperations
     {
       op.uj = 84;
     }
-    ShellApi.to(ref op);
+    int result = ShellApi.to(ref op);
 
-    // The call's result is ignored; success means only that the operation was not aborted.
-    return !op.uk;
+    // Success means the call returned 0 and the operation was not aborted.
+    return result == 0 && !op.uk;
   }
 
   public bool Copy(string path, string targetDirectory)
@@ -71,9 +71,9 @@ public sealed class ShellFileOperations
     op.uh += '\0';
     // The target is a single directory, double-NUL-terminated like the source list.
     op.ui = targetDirectory + '\0' + '\0';
-    ShellApi.to(ref op);
+    int result = ShellApi.to(ref op);
 
-    return !op.uk;
+    return result == 0 && !op.uk;
   }
 
   public bool Move(string path, string targetDirectory)
@@ -100,9 +100,9 @@ public sealed class ShellFileOperations
     }
     op.uh += '\0';
     op.ui = targetDirectory + '\0' + '\0';
-    ShellApi.to(ref op);
+    int result = ShellApi.to(ref op);
 
-    return !op.uk;
+    return result == 0 && !op.uk;
   }
 
   public static bool OpenFile(string path)
@@ -117,8 +117,7 @@ public sealed class ShellFileOperations
       info.uu = 1;
       info.uq = Localizer.GetString(-1085027350);
       info.ur = path;
-      ShellApi.to(ref info);
-      return true;
+      return ShellApi.to(ref info);
     }
     catch { }
     return false;
@@ -135,8 +134,7 @@ public sealed class ShellFileOperations
       info.ur = path;
       // fMask is SEE_MASK_INVOKEIDLIST (12), without which the shell runs no properties verb.
       info.uo = 12;
-      ShellApi.to(ref info);
-      return true;
+      return ShellApi.to(ref info);
     }
     catch { }
     return false;

@@ -3,11 +3,15 @@
 #include <stdint.h>
 #include <stdio.h>
 
-typedef void (*CopyProgressRoutine)(int64_t total, int64_t transferred, int64_t stream_size,
+typedef uint32_t (*CopyProgressRoutine)(int64_t total, int64_t transferred, int64_t stream_size,
     int64_t stream_transferred, uint32_t stream_number, uint32_t callback_reason,
     void *source_file, void *destination_file, void *data);
 
-/* Copies in chunks and reports after each one; stops when *cancel is set. None of the flags is
+#define PROGRESS_CONTINUE 0
+#define PROGRESS_QUIET 3
+
+/* Copies in chunks and reports after each one; stops when *cancel is set or the callback answers
+ * other than PROGRESS_CONTINUE, and reports no more after PROGRESS_QUIET. None of the flags is
  * read: the ones the code passes (10) do not forbid overwriting. */
 int CopyFileEx(const char *source, const char *destination, CopyProgressRoutine progress,
     void *data, int *cancel, uint32_t flags)
@@ -15,6 +19,7 @@ int CopyFileEx(const char *source, const char *destination, CopyProgressRoutine 
   char chunk[65536];
   size_t count;
   int64_t total, transferred = 0;
+  uint32_t reply;
   int ok = 1;
   FILE *in = fopen(source, "rb"), *out;
 
@@ -34,9 +39,14 @@ int CopyFileEx(const char *source, const char *destination, CopyProgressRoutine 
       break;
     }
     transferred += count;
-    if (progress != NULL)
-      progress(total, transferred, total, transferred, 1, 0, NULL, NULL, data);
-    if (cancel != NULL && *cancel) {
+    if (progress != NULL) {
+      reply = progress(total, transferred, total, transferred, 1, 0, NULL, NULL, data);
+      if (reply == PROGRESS_QUIET)
+        progress = NULL;
+      else if (reply != PROGRESS_CONTINUE)
+        ok = 0;
+    }
+    if (!ok || (cancel != NULL && *cancel)) {
       ok = 0;
       break;
     }

@@ -183,8 +183,8 @@ static size_t to_utf8(const uint16_t *text, char *out, size_t size)
 
 /* Moves, copies or deletes each path of pFrom (NUL-ended paths, a second NUL ending the list)
  * into the folder pTo. There is no UI, so the confirmation flags are taken as given, and a delete
- * is final, for there is no recycle bin. Returns 0, or 1 with fAnyOperationsAborted set when one
- * path failed. */
+ * is final, for there is no recycle bin. Returns 0, or 1 when one path failed; with no UI the user
+ * aborts nothing, so fAnyOperationsAborted stays false. */
 int SHFileOperation(SHFILEOPSTRUCT *operation)
 {
   const uint16_t *source;
@@ -216,16 +216,16 @@ int SHFileOperation(SHFILEOPSTRUCT *operation)
     }
     failed = failed || !ok;
   }
-  operation->fAnyOperationsAborted = failed;
+  operation->fAnyOperationsAborted = 0;
   return failed;
 }
 
 /* The shell's open and properties windows are not rebuilt: one line to stderr names what was
- * asked for. */
+ * asked for. Fails, as the shell does, when the file is missing. */
 int ShellExecuteEx(SHELLEXECUTEINFO *info)
 {
   fprintf(stderr, "ShellExecuteEx: verb \"%s\" file \"%s\" fMask %u nShow %d\n",
       info->lpVerb ? info->lpVerb : "", info->lpFile ? info->lpFile : "", info->fMask,
       info->nShow);
-  return 1;
+  return info->lpFile != NULL && access(info->lpFile, F_OK) == 0;
 }

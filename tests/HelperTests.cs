@@ -56,10 +56,16 @@ public class HelperTests
     Process.Start("chmod", "+x " + script).WaitForExit();
     ProcessLauncher.Launch(script);
     ProcessLauncher.LaunchWithArguments(script, "given");
+    // A bare name, with no folder, is found on the PATH.
+    File.WriteAllText(Path.Combine(folder, "desktopkit-bare"), "#!/bin/sh\necho ran > \"" + folder + "/bare.txt\"\n");
+    Process.Start("chmod", "+x " + Path.Combine(folder, "desktopkit-bare")).WaitForExit();
+    Environment.SetEnvironmentVariable("PATH", folder + ":" + Environment.GetEnvironmentVariable("PATH"));
+    ProcessLauncher.Launch("desktopkit-bare");
     DateTime until = DateTime.Now.AddSeconds(10);
-    while (!(File.Exists(Path.Combine(folder, "plain.txt")) && File.Exists(Path.Combine(folder, "given.txt"))) && DateTime.Now < until)
+    while (!(File.Exists(Path.Combine(folder, "plain.txt")) && File.Exists(Path.Combine(folder, "given.txt")) && File.Exists(Path.Combine(folder, "bare.txt"))) && DateTime.Now < until)
       Thread.Sleep(50);
     Assert.True(File.Exists(Path.Combine(folder, "plain.txt")));
     Assert.True(File.Exists(Path.Combine(folder, "given.txt")));
+    Assert.True(File.Exists(Path.Combine(folder, "bare.txt")));
   }
 }

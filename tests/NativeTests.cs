@@ -79,11 +79,14 @@ public class NativeTests
     Assert.Equal(new[] { Path.Combine(moved, "b.txt") }, Directory.GetFileSystemEntries(moved));
     Assert.False(operations.Copy(paths, Path.Combine(folder, "none")));
     Assert.False(operations.Delete(Path.Combine(folder, "none"), false));
+    Assert.False(operations.Copy(Path.Combine(folder, "none"), copies));
+    Assert.False(operations.Move(Path.Combine(folder, "none"), moved));
 
-    string line = CaptureStandardError(() => Assert.True(ShellFileOperations.OpenFile(paths[0])));
-    Assert.Contains("file \"" + paths[0] + "\" fMask 0 nShow 1", line);
-    line = CaptureStandardError(() => Assert.True(ShellFileOperations.ShowProperties(paths[0])));
-    Assert.Contains("file \"" + paths[0] + "\" fMask 12 nShow 0", line);
+    string kept = Path.Combine(moved, "b.txt");
+    string line = CaptureStandardError(() => Assert.True(ShellFileOperations.OpenFile(kept)));
+    Assert.Contains("file \"" + kept + "\" fMask 0 nShow 1", line);
+    line = CaptureStandardError(() => Assert.True(ShellFileOperations.ShowProperties(kept)));
+    Assert.Contains("file \"" + kept + "\" fMask 12 nShow 0", line);
   }
 
   [Fact]
