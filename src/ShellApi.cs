@@ -24,42 +24,42 @@ public sealed class ShellApi
   [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
   public struct FileOpStruct
   {
-    public IntPtr uf;       // hwnd
-    public uint ug;         // wFunc
-    public string uh;       // pFrom
-    public string ui;       // pTo
-    public ushort uj;       // fFlags
-    public bool uk;         // fAnyOperationsAborted
-    public IntPtr ul;       // hNameMappings
-    public string um;       // lpszProgressTitle
+    public IntPtr hwnd;
+    public uint wFunc;
+    public string pFrom;
+    public string pTo;
+    public ushort fFlags;
+    public bool fAnyOperationsAborted;
+    public IntPtr hNameMappings;
+    public string lpszProgressTitle;
   }
 
   [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
   public struct ShellExecInfo
   {
-    public int un;          // cbSize
-    public uint uo;         // fMask
-    public IntPtr up;       // hwnd
-    public string uq;       // lpVerb
-    public string ur;       // lpFile
-    public string us;       // lpParameters
-    public string ut;       // lpDirectory
-    public int uu;          // nShow
-    public IntPtr uv;       // hInstApp
-    public IntPtr uw;       // lpIDList
-    public string ux;       // lpClass
-    public IntPtr uy;       // hkeyClass
-    public uint uz;         // dwHotKey
-    public IntPtr va;       // hIcon
-    public IntPtr vb;       // hProcess
+    public int cbSize;
+    public uint fMask;
+    public IntPtr hwnd;
+    public string lpVerb;
+    public string lpFile;
+    public string lpParameters;
+    public string lpDirectory;
+    public int nShow;
+    public IntPtr hInstApp;
+    public IntPtr lpIDList;
+    public string lpClass;
+    public IntPtr hkeyClass;
+    public uint dwHotKey;
+    public IntPtr hIcon;
+    public IntPtr hProcess;
   }
 
   [DllImport("shell32.dll", CharSet = CharSet.Auto)]
   public static extern IntPtr SHGetFileInfo(string path, uint fileAttributes, ref ShellFileInfo info, uint infoSize, uint flags);
 
-  [DllImport("shell32.dll", EntryPoint = "SHFileOperation", CharSet = CharSet.Unicode)]
-  public static extern int to(ref FileOpStruct operation);
+  [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+  public static extern int SHFileOperation(ref FileOpStruct operation);
 
-  [DllImport("shell32.dll", EntryPoint = "ShellExecuteEx", CharSet = CharSet.Auto)]
-  public static extern bool to(ref ShellExecInfo info);
+  [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+  public static extern bool ShellExecuteEx(ref ShellExecInfo info);
 }

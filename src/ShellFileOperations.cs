@@ -23,26 +23,26 @@ public sealed class ShellFileOperations
 
     ShellApi.FileOpStruct op = new ShellApi.FileOpStruct();
 
-    op.ug = 3;
+    op.wFunc = 3;
     for (int i = 0; i < paths.Count; i++)
     {
       // Each path ends in a NUL, so the list is a sequence of NUL-terminated strings.
-      op.uh += paths[i] + '\0';
+      op.pFrom += paths[i] + '\0';
     }
     // A second NUL ends the whole list; without it the reader runs past the last path.
-    op.uh += '\0';
+    op.pFrom += '\0';
     if (confirm)
     {
-      op.uj = 64;
+      op.fFlags = 64;
     }
     else
     {
-      op.uj = 84;
+      op.fFlags = 84;
     }
-    int result = ShellApi.to(ref op);
+    int result = ShellApi.SHFileOperation(ref op);
 
     // Success means the call returned 0 and the operation was not aborted.
-    return result == 0 && !op.uk;
+    return result == 0 && !op.fAnyOperationsAborted;
   }
 
   public bool Copy(string path, string targetDirectory)
@@ -63,17 +63,17 @@ public sealed class ShellFileOperations
 
     ShellApi.FileOpStruct op = new ShellApi.FileOpStruct();
 
-    op.ug = 2;
+    op.wFunc = 2;
     for (int i = 0; i < paths.Count; i++)
     {
-      op.uh += paths[i] + '\0';
+      op.pFrom += paths[i] + '\0';
     }
-    op.uh += '\0';
+    op.pFrom += '\0';
     // The target is a single directory, double-NUL-terminated like the source list.
-    op.ui = targetDirectory + '\0' + '\0';
-    int result = ShellApi.to(ref op);
+    op.pTo = targetDirectory + '\0' + '\0';
+    int result = ShellApi.SHFileOperation(ref op);
 
-    return result == 0 && !op.uk;
+    return result == 0 && !op.fAnyOperationsAborted;
   }
 
   public bool Move(string path, string targetDirectory)
@@ -93,16 +93,16 @@ public sealed class ShellFileOperations
 
     ShellApi.FileOpStruct op = new ShellApi.FileOpStruct();
 
-    op.ug = 1;
+    op.wFunc = 1;
     for (int i = 0; i < paths.Count; i++)
     {
-      op.uh += paths[i] + '\0';
+      op.pFrom += paths[i] + '\0';
     }
-    op.uh += '\0';
-    op.ui = targetDirectory + '\0' + '\0';
-    int result = ShellApi.to(ref op);
+    op.pFrom += '\0';
+    op.pTo = targetDirectory + '\0' + '\0';
+    int result = ShellApi.SHFileOperation(ref op);
 
-    return result == 0 && !op.uk;
+    return result == 0 && !op.fAnyOperationsAborted;
   }
 
   public static bool OpenFile(string path)
@@ -112,12 +112,12 @@ public sealed class ShellFileOperations
       ShellApi.ShellExecInfo info = new ShellApi.ShellExecInfo();
 
       // The structure's size field must be set before the call.
-      info.un = Marshal.SizeOf(info);
+      info.cbSize = Marshal.SizeOf(info);
       // nShow is SW_SHOWNORMAL (1), so the opened file's window is shown.
-      info.uu = 1;
-      info.uq = Localizer.GetString(-1085027350);
-      info.ur = path;
-      return ShellApi.to(ref info);
+      info.nShow = 1;
+      info.lpVerb = Localizer.GetString(-1085027350);
+      info.lpFile = path;
+      return ShellApi.ShellExecuteEx(ref info);
     }
     catch { }
     return false;
@@ -129,12 +129,12 @@ public sealed class ShellFileOperations
     {
       ShellApi.ShellExecInfo info = new ShellApi.ShellExecInfo();
 
-      info.un = Marshal.SizeOf(info);
-      info.uq = Localizer.GetString(-1085027819);
-      info.ur = path;
+      info.cbSize = Marshal.SizeOf(info);
+      info.lpVerb = Localizer.GetString(-1085027819);
+      info.lpFile = path;
       // fMask is SEE_MASK_INVOKEIDLIST (12), without which the shell runs no properties verb.
-      info.uo = 12;
-      return ShellApi.to(ref info);
+      info.fMask = 12;
+      return ShellApi.ShellExecuteEx(ref info);
     }
     catch { }
     return false;
