@@ -22,8 +22,8 @@ public sealed class FileIconExtractor
       // Adding 1 sets SHGFI_SMALLICON. For example, 272 becomes 273.
       if (IconSize.Small == size)
         ++flags;
-      // 128 is FILE_ATTRIBUTE_NORMAL, so the path is treated as an ordinary file.
-      ShellApi.SHGetFileInfo(path, 128U, ref info, (uint) Marshal.SizeOf((object) info), flags);
+      // The path is treated as an ordinary file.
+      ShellApi.SHGetFileInfo(path, (uint) FileAttributes.Normal, ref info, (uint) Marshal.SizeOf(info), flags);
       if (info.hIcon != IntPtr.Zero)
       {
         // The clone owns its own handle, which is why the shell handle can be destroyed on the
@@ -47,7 +47,7 @@ public sealed class FileIconExtractor
     {
     }
     if (!exists)
-      return (Icon) null;
+      return null;
     try
     {
       Icon icon1 = Icon.ExtractAssociatedIcon(path);
@@ -90,7 +90,7 @@ public sealed class FileIconExtractor
     catch
     {
     }
-    return (Icon) null;
+    return null;
   }
 
   /// <summary>
@@ -99,8 +99,8 @@ public sealed class FileIconExtractor
   /// </summary>
   public static bool TryGetFileBitmaps(string path, ref Bitmap smallBitmap, ref Bitmap largeBitmap)
   {
-    smallBitmap = (Bitmap) null;
-    largeBitmap = (Bitmap) null;
+    smallBitmap = null;
+    largeBitmap = null;
     try
     {
       Icon icon1 = FileIconExtractor.GetFileIcon(path, IconSize.Small, false);
@@ -108,13 +108,13 @@ public sealed class FileIconExtractor
       if (icon1 != null)
       {
         smallBitmap = BitmapConverter.FromIcon(icon1, 16);
-        GC.SuppressFinalize((object) icon1);
+        GC.SuppressFinalize(icon1);
         icon1.Dispose();
       }
       if (icon2 != null)
       {
         largeBitmap = BitmapConverter.FromIcon(icon2, 32);
-        GC.SuppressFinalize((object) icon2);
+        GC.SuppressFinalize(icon2);
         icon2.Dispose();
       }
     }
@@ -131,7 +131,7 @@ public sealed class FileIconExtractor
   /// </summary>
   public static Bitmap GetFileBitmap(string path, IconSize size)
   {
-    Bitmap bitmap = (Bitmap) null;
+    Bitmap bitmap = null;
     try
     {
       Icon icon = FileIconExtractor.GetFileIcon(path, size, false);
@@ -141,7 +141,7 @@ public sealed class FileIconExtractor
           bitmap = BitmapConverter.FromIcon(icon, 16);
         else if (size == IconSize.Large)
           bitmap = BitmapConverter.FromIcon(icon, 32);
-        GC.SuppressFinalize((object) icon);
+        GC.SuppressFinalize(icon);
         icon.Dispose();
       }
     }
@@ -158,9 +158,9 @@ public sealed class FileIconExtractor
     if (IconSize.Small == size)
       ++flags;
     ShellApi.ShellFileInfo info = default (ShellApi.ShellFileInfo);
-    // A null path with 16 (FILE_ATTRIBUTE_DIRECTORY) and SHGFI_USEFILEATTRIBUTES asks for the
-    // generic folder icon.
-    ShellApi.SHGetFileInfo((string) null, 16U, ref info, (uint) Marshal.SizeOf((object) info), flags);
+    // A null path with the directory attribute and SHGFI_USEFILEATTRIBUTES asks for the generic
+    // folder icon.
+    ShellApi.SHGetFileInfo(null, (uint) FileAttributes.Directory, ref info, (uint) Marshal.SizeOf(info), flags);
     Icon icon = (Icon) Icon.FromHandle(info.hIcon).Clone();
     NativeIconMethods.DestroyIcon(info.hIcon);
     return icon;
